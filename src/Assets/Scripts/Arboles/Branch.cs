@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Branch : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+public enum FireMode
+{
+    Semi,
+    Auto,
+    Burst
+}

@@ -1,0 +1,4 @@
+internal interface INameable
+{
+    string GetName();
+}

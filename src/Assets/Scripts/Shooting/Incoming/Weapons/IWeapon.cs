@@ -1,0 +1,4 @@
+internal interface IWeapon
+{
+    void Attack(Entity entity);
+}

@@ -1,0 +1,6 @@
+internal enum NPCAction
+{
+    None,
+    Walking,
+    Attacking
+}

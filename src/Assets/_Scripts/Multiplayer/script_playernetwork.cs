@@ -1,0 +1,80 @@
+using Unity.Netcode;
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+
+public class script_playernetwork : NetworkBehaviour
+{
+    [SerializeField]
+    UnityEngine.GameObject[] removeChild;
+
+    [SerializeField]
+    UnityEngine.Vector3 spawnPos;
+
+    public bool iLP;
+    public bool iS;
+    public bool iH;
+
+    [SerializeField]
+    UnityEngine.Transform playerobj;
+
+    [SerializeField]
+    UnityEngine.Transform head;
+
+    [SerializeField]
+    UnityEngine.Transform body;
+
+
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        if (!base.IsLocalPlayer)                                                                                    // If own player in instance not local, remove all overhead
+        {
+            Destroy(playerobj.GetComponent<PlayerInput>());
+            Destroy(playerobj.GetComponent<Player>());
+            Destroy(playerobj.GetComponent<Rigidbody>());
+            
+            foreach (UnityEngine.GameObject child in removeChild)
+            {
+                Destroy(child);
+            }
+
+            TransformUtilities.SetLayer(transform);
+        }
+        else                                                                                                        // It IS local, letting us play and such
+        {
+            playerobj.position = spawnPos;
+        }
+    }
+    void Update()
+    {
+        if (!iLP)
+        {
+            return;
+        }
+
+        TransformUpdateServerRpc(playerobj.position, body.eulerAngles, head.eulerAngles);
+    }
+
+
+    [ClientRpc]
+    void TransformUpdateClientRpc(UnityEngine.Vector3 position, UnityEngine.Vector3 body_rotation, UnityEngine.Vector3 head_rotation)
+    {
+        if (iLP)
+        {
+            return;
+        }
+
+        playerobj.position = position;
+        body.eulerAngles = body_rotation;
+        head.eulerAngles = head_rotation;
+    }
+
+
+    [ServerRpc]
+    void TransformUpdateServerRpc(UnityEngine.Vector3 position, UnityEngine.Vector3 body_rotation, UnityEngine.Vector3 head_rotation)
+    {
+        TransformUpdateClientRpc(position, body_rotation, head_rotation);
+    }
+}

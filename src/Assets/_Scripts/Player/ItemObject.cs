@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class ItemObject : ScriptableObject
+{
+    public string Name;
+    public string Description;
+}

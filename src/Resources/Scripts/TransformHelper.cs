@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class TransformUtilities
 {
-    public static void SetLayer(this Transform t, LayerMask layer)
+    public static void SetLayer(this Transform t, LayerMask layer = default)
     {
         t.gameObject.layer = layer;
         

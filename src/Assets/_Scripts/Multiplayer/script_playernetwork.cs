@@ -29,6 +29,7 @@ public class script_playernetwork : NetworkBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        iLP = IsLocalPlayer;
         if (!base.IsLocalPlayer)                                                                                    // If own player in instance not local, remove all overhead
         {
             Destroy(playerobj.GetComponent<PlayerInput>());

@@ -47,6 +47,7 @@ namespace Unity.Netcode
 
         public bool StartHost()
         {
+            Debug.Log("Host listening on port " + GetComponent<Transports.UNET.UNetTransport>()?.ServerListenPort);
             IsServer = IsClient = true;
             Approve(nextClientId++, true);
             return true;
@@ -55,6 +56,8 @@ namespace Unity.Netcode
         // No server can be reached from this process, so the client stays unconnected.
         public bool StartClient()
         {
+            var transport = GetComponent<Transports.UNET.UNetTransport>();
+            Debug.Log($"Client connecting to {transport?.ConnectAddress}:{transport?.ConnectPort}");
             IsClient = true;
             return true;
         }

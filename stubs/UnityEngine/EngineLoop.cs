@@ -97,6 +97,7 @@ namespace UnityEngine
         static void LogException(Exception e, string where)
         {
             var line = $"{e.GetType().Name}: {e.Message} ({where})";
+            if (Environment.GetEnvironmentVariable("TRACE") != null) line += "\n" + e.StackTrace;
             if (logged.Add(line)) Console.WriteLine(line);
         }
 

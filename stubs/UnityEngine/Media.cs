@@ -92,9 +92,10 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         [NonSerialized] internal bool playing = true;
-        [NonSerialized] internal int emitted;
+        [NonSerialized] int emitted;
         public float startSpeed = 5;
 
+        public int particleCount => emitted;
         public bool isPlaying => playing;
         public void Play() => playing = true;
         public void Stop() => playing = false;

@@ -79,6 +79,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
+            Cloner.InitSerialized(c);
             if (activeInHierarchy && c is Behaviour b) EngineLoop.Wake(b);
             return c;
         }
@@ -220,16 +221,29 @@ namespace UnityEngine
             return copy.transform;
         }
 
+        static IEnumerable<FieldInfo> Serialized(Type type)
+        {
+            for (var t = type; t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsNotSerialized && !f.IsLiteral && !typeof(Delegate).IsAssignableFrom(f.FieldType) &&
+                        (t.Assembly == engine || f.IsPublic || f.GetCustomAttribute<SerializeField>() != null))
+                        yield return f;
+        }
+
         static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
         {
-            for (var t = source.GetType(); t != typeof(Component); t = t.BaseType)
+            foreach (var f in Serialized(source.GetType())) f.SetValue(target, CloneValue(f.GetValue(source), map));
+        }
+
+        // As Unity's serializer does, a new script's serialized strings, arrays and lists are empty, never null.
+        internal static void InitSerialized(Component c)
+        {
+            foreach (var f in Serialized(c.GetType()))
             {
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsNotSerialized || f.IsLiteral || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (t.Assembly != engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    f.SetValue(target, CloneValue(f.GetValue(source), map));
-                }
+                if (f.GetValue(c) != null) continue;
+                if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
             }
         }
 

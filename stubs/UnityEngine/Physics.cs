@@ -113,7 +113,6 @@ namespace UnityEngine
         public Collider collider;
         public Transform transform => collider?.transform;
         public Rigidbody rigidbody => collider?.attachedRigidbody;
-        public override string ToString() => collider ? $"hit {collider.name} at {point}" : "no hit";
     }
 
     public static class Physics

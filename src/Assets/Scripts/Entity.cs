@@ -224,7 +224,7 @@ public abstract class Entity : MonoBehaviour
             source.PlayOneShot(deathSound);
         }
 
-		GetComponentInChildren<Blood>();
+		GetComponentInChildren<Blood>()?.Died();
 
 		foreach (var drop in drops)
         {

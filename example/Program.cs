@@ -5,6 +5,7 @@ using TMPro;
 using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The start: registers the scenes, boots LoadGameTest with scene N and runs frames on typed commands.
@@ -84,8 +85,12 @@ public static class Program
             Console.WriteLine($"image {i.name}: {i.color}");
         foreach (var s in EngineLoop.All<Slider>().Where(Visible))
             Console.WriteLine($"slider {s.name}: {s.value:F2}");
-        foreach (var p in EngineLoop.All<ParticleSystem>().Where(p => p.particleCount > 0))
+        foreach (var p in EngineLoop.All<ParticleSystem>().Where(p => p.isPlaying))
             Console.WriteLine($"particles {p.name}: {p.particleCount}");
+        foreach (var a in EngineLoop.All<AudioSource>())
+            foreach (var clip in a.sounding) Console.WriteLine($"sound {a.name}: {clip.name} at {a.volume:F2}");
+        if (EventSystem.current && EventSystem.current.currentSelectedGameObject)
+            Console.WriteLine("selected " + EventSystem.current.currentSelectedGameObject.name);
         Console.WriteLine($"lights {EngineLoop.All<Light>().Count(l => l.enabled)}");
         Console.WriteLine($"timeScale {Time.timeScale:F2}");
     }

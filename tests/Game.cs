@@ -14,6 +14,12 @@ public static class Game
 
     public static string Tap(string action, int frames = 1) => $"press {action}\nframes 1\nrelease {action}\nframes {frames}\n";
 
+    // Holds `move` for some frames: 5 units a second, relative to where the player looks.
+    public static string Walk(float x, float y, int frames) => $"hold move {x} {y}\nframes {frames}\nhold move 0 0\nframes 2\n";
+
+    // Turns the head (and the body with it) right by the given degrees.
+    public static string Turn(float degrees) => $"hold look {degrees} 0\nframes 12\nhold look 0 0\nframes 1\n";
+
     public static string Run(string script, int scene = 0)
     {
         var start = new ProcessStartInfo("dotnet")

@@ -52,7 +52,11 @@ namespace UnityEngine
         public float volume = 1;
         public bool playOnAwake;
         [NonSerialized] float startedAt = float.NegativeInfinity;
-        [NonSerialized] internal List<AudioClip> oneShots = new List<AudioClip>();
+        [NonSerialized] List<(AudioClip clip, float start)> oneShots = new List<(AudioClip, float)>();
+
+        // What this source is sounding now: its clip and the one-shots not yet over.
+        public IEnumerable<AudioClip> sounding => (isPlaying ? new[] { clip } : Array.Empty<AudioClip>())
+            .Concat(oneShots.Where(s => Time.unscaledTime - s.start < s.clip.length).Select(s => s.clip));
 
         void OnEnable()
         {
@@ -66,7 +70,8 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1)
         {
             if (clip == null) { Debug.LogWarning("PlayOneShot was called with a null AudioClip."); return; }
-            oneShots.Add(clip);
+            oneShots.RemoveAll(s => Time.unscaledTime - s.start >= s.clip.length);
+            oneShots.Add((clip, Time.unscaledTime));
         }
 
         // Magnitudes of a plain DFT of the playing clip's samples at the play position.

@@ -118,6 +118,7 @@ namespace UnityEngine
     public static class Physics
     {
         public const float Gravity = -9.81f;
+        const float Friction = 0.8f;
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
         static IEnumerable<Collider> Colliders(int mask) => EngineLoop.All<Collider>()
@@ -234,6 +235,9 @@ namespace UnityEngine
             var relative = body.velocity - (otherBody ? otherBody.velocity : Vector3.zero);
             var v = body.velocity;
             if (v[axis] * normal[axis] < 0) v[axis] = 0;
+            float along = v[axis];
+            v = v * Friction;
+            v[axis] = along;
             if (first)
             {
                 var impulse = (v - body.velocity) * body.mass;

@@ -10,10 +10,7 @@ namespace UnityEngine.SceneManagement
         public string name;
     }
 
-    public class AsyncOperation
-    {
-        public bool isDone => true;
-    }
+    public class AsyncOperation { }
 
     public static class SceneManager
     {

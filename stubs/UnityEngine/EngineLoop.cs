@@ -67,7 +67,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
     }
@@ -97,7 +96,6 @@ namespace UnityEngine
         static void LogException(Exception e, string where)
         {
             var line = $"{e.GetType().Name}: {e.Message} ({where})";
-            if (Environment.GetEnvironmentVariable("TRACE") != null) line += "\n" + e.StackTrace;
             if (logged.Add(line)) Console.WriteLine(line);
         }
 

@@ -134,11 +134,9 @@ namespace UnityEngine
         [NonSerialized] List<(AnimationClip clip, float start, int next)> playing = new List<(AnimationClip, float, int)>();
         static List<Animator> active = new List<Animator>();
 
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
-
         public void SetBool(string name, bool value)
         {
-            bool was = GetBool(name);
+            bool was = bools.TryGetValue(name, out var v) && v;
             bools[name] = value;
             if (value && !was) Play(name);
         }

@@ -86,7 +86,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
     }
 
@@ -148,8 +147,6 @@ namespace UnityEngine
                 if (awoken && !destroyed && gameObject.activeInHierarchy) EngineLoop.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled => isEnabled && !destroyed && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour

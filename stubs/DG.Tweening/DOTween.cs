@@ -84,12 +84,16 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
+        // A vector of the target, from its value when the tween starts to endValue.
+        static Tweener Vector(Transform target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 endValue) =>
             DOTween.Add(target, duration, () =>
             {
-                var from = target.localScale;
-                return p => target.localScale = Vector3.Lerp(from, endValue, p);
+                var from = get();
+                return p => set(Vector3.Lerp(from, endValue, p));
             });
+
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
+            Vector(target, duration, () => target.localScale, v => target.localScale = v, endValue);
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration) =>
             DOTween.Add(target, duration, () =>
@@ -99,11 +103,7 @@ namespace DG.Tweening
             });
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
-            DOTween.Add(target, duration, () =>
-            {
-                var from = target.localPosition;
-                return p => target.localPosition = Vector3.Lerp(from, endValue, p);
-            });
+            Vector(target, duration, () => target.localPosition, v => target.localPosition = v, endValue);
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration) =>
             DOTween.Add(target, duration, () =>

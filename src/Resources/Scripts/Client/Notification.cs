@@ -7,16 +7,13 @@ public class Notification : MonoBehaviour
     public TextMeshProUGUI title;
     public TextMeshProUGUI subtitle;
 
-    [SerializeField]
-    private float showTime = 3;
-
     public void Appear()
     {
         title.alpha = 0;
         subtitle.alpha = 0;
         title.DOFade(1, 0.5f);
         subtitle.DOFade(1, 0.5f);
-        Invoke("Disappear", showTime);
+        Invoke("Disappear", 3);
     }
 
     private void Disappear()

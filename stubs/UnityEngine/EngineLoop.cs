@@ -44,7 +44,7 @@ namespace UnityEngine
         {
             if (isQuitting) return;
             isQuitting = true;
-            foreach (var b in EngineLoop.Behaviours()) EngineLoop.Call(b, "OnApplicationQuit");
+            foreach (var b in EngineLoop.All<Behaviour>()) EngineLoop.Call(b, "OnApplicationQuit");
         }
     }
 
@@ -102,7 +102,6 @@ namespace UnityEngine
         internal static void Register(GameObject go) => objects.Add(go);
         public static IEnumerable<GameObject> Objects() => objects.ToArray();
         public static IEnumerable<T> All<T>() => Objects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.ToArray()).OfType<T>();
-        internal static IEnumerable<Behaviour> Behaviours() => Objects().SelectMany(g => g.components.ToArray()).OfType<Behaviour>();
 
         internal static IDisposable Suspend() { suspended++; return new Resume(); }
         sealed class Resume : IDisposable { public void Dispose() => suspended--; }
@@ -232,7 +231,7 @@ namespace UnityEngine
             while (any)
             {
                 any = false;
-                foreach (var b in Behaviours())
+                foreach (var b in All<Behaviour>())
                 {
                     if (!b.awoken || b.started || !b.enabled || !Live(b)) continue;
                     b.started = true;
@@ -244,7 +243,7 @@ namespace UnityEngine
 
         static void Each(string message)
         {
-            foreach (var b in Behaviours())
+            foreach (var b in All<Behaviour>())
                 if (b.started && b.enabled && Live(b)) Call(b, message);
         }
 

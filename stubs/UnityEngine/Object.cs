@@ -33,8 +33,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0) => EngineLoop.ScheduleDestroy(obj, t);
 
-        public static T FindObjectOfType<T>() where T : Object =>
-            EngineLoop.Objects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => EngineLoop.All<T>().FirstOrDefault();
 
         public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, null, null);

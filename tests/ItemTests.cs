@@ -7,7 +7,7 @@ public class ItemTests
     const string ToGun = Playing + "hold move 1 0\nframes 90\nhold move 0 0\nframes 2\npress pickup\nframes 1\nrelease pickup\nframes 30\n";
     const string ToGrenade = Playing + "hold move -1 0\nframes 90\nhold move 0 0\nframes 2\npress pickup\nframes 1\nrelease pickup\nframes 30\n";
 
-    // With the sword, beside the explosive barrel, three swings blow it up and leave the player at 9 health.
+    // With the sword, beside the explosive barrel, three swings blow it up: the player is thrown back to (205.83, 337.29) at 9 health.
     static readonly string Hurt = Playing + Tap("pickup", 20) + Turn(38.66f) + Walk(0, 1, 130) +
         Tap("click", 20) + Tap("click", 20) + Tap("click", 200) + Tap("drop", 60);
 
@@ -79,11 +79,15 @@ public class ItemTests
     [Fact]
     public void GrenadeExplodesThreeSecondsAfterTheThrow()
     {
-        var screens = Screens(Run(ToGrenade + "press click\nframes 1\nrelease click\nframes 170\nscreen\nframes 15\nscreen\n"));
+        // The player follows the grenade to 3 or 4 units from where it lands: the blast hurts and lifts it.
+        var screens = Screens(Run(ToGrenade + "press click\nframes 1\nrelease click\n" + Walk(0, 1, 30) + "frames 138\nscreen\nframes 15\nscreen\n"));
         Assert.DoesNotContain("explosion", screens[0]);
         Assert.Contains("sound Explosion(Clone): explosion", screens[1]);
         Assert.Contains("sound Rock: stone", screens[1]);
         Assert.Contains("timeScale 0.10", screens[1]);
+        Assert.Contains(", 1.60, ", screens[0].Split('\n')[0]);
+        Assert.DoesNotContain(", 1.60, ", screens[1].Split('\n')[0]);
+        Assert.DoesNotContain("slider HealthSlider: 1.00", screens[1]);
     }
 
     [Fact]
@@ -100,7 +104,7 @@ public class ItemTests
     [Fact]
     public void HealthPointHealsThePlayerOnce()
     {
-        var screen = Screen(Hurt + Turn(-38.66f) + Walk(0.864f, -0.503f, 59) + "frames 10\n");
+        var screen = Screen(Hurt + Turn(-38.66f) + Walk(0.97f, -0.242f, 64) + "frames 10\n");
         Assert.Matches(@"text HitText\(Clone\): \+(2[5-9]|[34][0-9]|50) health", screen);
         Assert.DoesNotContain("slider HealthSlider: 0.09", screen);
     }

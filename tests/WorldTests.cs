@@ -119,9 +119,14 @@ public class WorldTests
     [Fact]
     public void RagdollTogglesAndSoundsItsImpacts()
     {
-        var output = Run(Playing + "click RagdollToggle\nframes 30\nscreen\nclick RagdollToggle\nframes 60\nscreen\n");
+        // Resting on the ground sounds nothing more; off and on again, the legs leave the ground and land anew.
+        var output = Run(Playing + "click RagdollToggle\nframes 30\nscreen\nframes 60\nscreen\nclick RagdollToggle\nframes 60\nscreen\n" +
+            "click RagdollToggle\nframes 5\nscreen\n");
+        var screens = Screens(output);
         Assert.Contains("Impact: Legs - Ground", output);
-        Assert.Contains("sound RagdollSound: impact", Screens(output)[0]);
-        Assert.DoesNotContain("sound RagdollSound", Screens(output)[1]);
+        Assert.Contains("sound RagdollSound: impact", screens[0]);
+        Assert.DoesNotContain("sound RagdollSound", screens[1]);
+        Assert.DoesNotContain("sound RagdollSound", screens[2]);
+        Assert.Contains("sound RagdollSound: impact", screens[3]);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics: axis-aligned colliders, rigidbodies with gravity and forces, push-out, contact
-// and trigger messages, and the queries OverlapSphere, Raycast and Linecast.
+// (enter and exit) and trigger messages, and the queries OverlapSphere, Raycast and Linecast.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,10 +82,10 @@ namespace UnityEngine
 
         public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force)
         {
-            var from = transform.position - new Vector3(0, upwardsModifier, 0) - position;
-            float distance = from.magnitude;
+            float distance = Vector3.Distance(transform.position, position);
             if (distance > radius) return;
-            var dir = distance > 1e-4f ? from / distance : Vector3.up;
+            var from = transform.position - (position - new Vector3(0, upwardsModifier, 0));
+            var dir = from.magnitude > 1e-4f ? from.normalized : Vector3.up;
             AddForce(dir * (force * (1 - distance / radius)), mode);
         }
     }
@@ -202,8 +202,9 @@ namespace UnityEngine
                     {
                         if (!mine || !mine.bounds.Intersects(other.bounds, 0.01f)) continue;
                         var pair = (mine, other);
+                        bool first = !contacts.Contains(pair) && !touching.Contains(pair);
                         touching.Add(pair);
-                        bool first = !contacts.Contains(pair) && !contacts.Contains((other, mine));
+                        touching.Add((other, mine));
                         if (mine.isTrigger || other.isTrigger)
                         {
                             if (first) { Send(mine, "OnTriggerEnter", other); Send(other, "OnTriggerEnter", mine); }
@@ -213,6 +214,8 @@ namespace UnityEngine
                     }
                 }
             }
+            foreach (var (mine, other) in contacts.Except(touching).ToList())
+                if (mine && other && !mine.isTrigger && !other.isTrigger) Send(mine, "OnCollisionExit", new Collision { collider = other });
             contacts = touching;
         }
 
@@ -223,7 +226,7 @@ namespace UnityEngine
             float push = float.PositiveInfinity;
             for (int i = 0; i < 3; i++)
             {
-                float p = a.center[i] < b.center[i] ? b.min[i] - a.max[i] : b.max[i] - a.min[i];
+                float p = a.center[i] < b.center[i] ? MathF.Min(b.min[i] - a.max[i], 0) : MathF.Max(b.max[i] - a.min[i], 0);
                 if (MathF.Abs(p) < MathF.Abs(push)) { push = p; axis = i; }
             }
             var normal = Vector3.zero;

@@ -35,6 +35,11 @@ public class WorldTests
         Assert.DoesNotContain("ResumeLabel", screens[2]);
         Assert.DoesNotContain("selected", screens[2]);
         Assert.Contains("timeScale 1.00", screens[2]);
+        // Paused in third person, the menu is looked at in first person; resumed, third person comes back.
+        var third = Screens(Run(Playing + Tap("changecameramode", 20) + Tap("pause", 70) + "screen\n" + Tap("pause", 70) + "screen\n"));
+        Assert.StartsWith("camera FirstPersonCamera", third[0]);
+        Assert.Contains("selected Resume", third[0]);
+        Assert.StartsWith("camera ThirdPersonCamera", third[1]);
     }
 
     [Fact]

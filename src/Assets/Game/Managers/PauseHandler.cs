@@ -56,6 +56,7 @@ public class PauseHandler : MonoBehaviour {
 
     lastAction = Time.unscaledTime;
 
+    paused = true;
     PauseStatusChanged?.Invoke();
     
     Player.Instance.Paused();
@@ -74,7 +75,6 @@ public class PauseHandler : MonoBehaviour {
       }, color.saturation.value, -100, 1f).SetUpdate(true);
     }
     
-    paused = true;
     return true;
   }
 
@@ -95,6 +95,7 @@ public class PauseHandler : MonoBehaviour {
 
     lastAction = Time.unscaledTime;
 
+    paused = false;
     PauseStatusChanged?.Invoke();
     
     canvas.transform.DOScale(Vector3.zero, 0.5f)
@@ -117,7 +118,6 @@ public class PauseHandler : MonoBehaviour {
       }, color.saturation.value, 0, 1f).SetUpdate(true);
     }
     
-    paused = false;
     return true;
   }
 }

@@ -17,9 +17,12 @@ public class PlayerTests
     }
 
     [Fact]
-    public void CutsceneEndsByItself()
+    public void CutsceneHeldAfterAWaitInTheMenuEndsOnSkip()
     {
-        Assert.StartsWith("camera FirstPersonCamera", Screen(Host + "frames 200\n"));
+        var screens = Screens(Run("frames 200\nclick Host\nframes 200\nscreen\n" + Tap("skip") + Walk(0, 1, 30) + "screen\n"));
+        Assert.StartsWith("camera CinematicCamera", screens[0]);
+        Assert.StartsWith("camera FirstPersonCamera", screens[1]);
+        Assert.DoesNotContain("330.00)", CameraLine(screens[1]));
     }
 
     [Fact]

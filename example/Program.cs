@@ -28,6 +28,13 @@ public static class Program
     static T Find<T>(string name) where T : Component =>
         EngineLoop.All<T>().FirstOrDefault(c => c.name == name);
 
+    // Unity logs an exception thrown by a UI handler and goes on.
+    static void Handle(string line, Action handler)
+    {
+        try { handler(); }
+        catch (Exception e) { EngineLoop.LogException(e, line); }
+    }
+
     static void Run(string line)
     {
         var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -46,17 +53,17 @@ public static class Program
                 break;
             case "type":
                 var field = Find<TMP_InputField>(arg);
-                if (field && field.IsInteractable()) field.text = rest;
+                if (field && field.IsInteractable()) Handle(line, () => field.text = rest);
                 else Console.WriteLine("cannot type into " + arg);
                 break;
             case "enter":
                 var input = Find<TMP_InputField>(arg);
-                if (input && input.IsInteractable()) input.onEndEdit.Invoke(input.text);
+                if (input && input.IsInteractable()) Handle(line, () => input.onEndEdit.Invoke(input.text));
                 else Console.WriteLine("cannot enter " + arg);
                 break;
             case "click":
                 var button = Find<Button>(arg);
-                if (button && button.IsInteractable()) button.onClick.Invoke();
+                if (button && button.IsInteractable()) Handle(line, button.onClick.Invoke);
                 else Console.WriteLine("cannot click " + arg);
                 break;
             case "join":

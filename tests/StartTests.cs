@@ -23,6 +23,9 @@ public class StartTests
         Assert.Contains("text HologramText: Welcome", screen);
         Assert.Contains("slider HealthSlider: 1.00", screen);
         Assert.DoesNotContain("HostLabel", screen);
+        var badPort = Run("frames 2\ntype Port 77x\nclick Host\nframes 2\nscreen\n");
+        Assert.Contains("FormatException", badPort);
+        Assert.Contains("text HostLabel: Host", Screens(badPort)[0]);
     }
 
     [Fact]

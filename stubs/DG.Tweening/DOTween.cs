@@ -69,7 +69,9 @@ namespace DG.Tweening
         {
             foreach (var t in tweens.ToArray())
             {
-                if (!t.done && (t.target is null || t.target)) t.Update(t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
+                // Safe mode: an error in a tween's step is logged and kills that tween.
+                try { if (!t.done && (t.target is null || t.target)) t.Update(t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime); }
+                catch (Exception e) { EngineLoop.LogException(e, "DOTween"); t.done = true; }
                 if (t.done || (t.target is not null && !t.target)) tweens.Remove(t);
             }
         }

@@ -93,7 +93,7 @@ namespace UnityEngine
         static HashSet<string> logged = new HashSet<string>();
 
         // Exceptions are logged as Unity's collapsed console shows them: each distinct one once.
-        static void LogException(Exception e, string where)
+        public static void LogException(Exception e, string where)
         {
             var line = $"{e.GetType().Name}: {e.Message} ({where})";
             if (logged.Add(line)) Console.WriteLine(line);

@@ -35,7 +35,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value;
+        public float minValue, maxValue = 1;
+        [SerializeField] float m_Value;
+        public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, minValue, maxValue); }
     }
 }
 

@@ -80,7 +80,7 @@ public class PlayerTests
     {
         var screens = Screens(Run(Playing + Tap("debug.disco", 30) + "screen\n" + Tap("debug.disco") + "screen\n"));
         Assert.Contains("lights 100", screens[0]);
-        Assert.Contains("particles SpeakerParticles", screens[0]);
+        Assert.Matches("particles SpeakerParticles: [1-9]", screens[0]);
         Assert.Contains("lights 0", screens[1]);
     }
 }

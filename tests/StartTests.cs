@@ -7,7 +7,7 @@ public class StartTests
     [Fact]
     public void BootLoadsTheSceneGivenAsArgument()
     {
-        Assert.Contains("text ConnectLabel: Connect", Screen("frames 2\n"));
+        Assert.Contains("text Objective: Pick up the sword.", Screen("frames 2\n"));
         Assert.Contains("text Status: Connected: False", Screen("frames 2\n", 1));
     }
 

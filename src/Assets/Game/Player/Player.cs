@@ -352,7 +352,7 @@ public class Player : Entity {
           fixedMoveDir = Quaternion.Euler(0f, thirdPerson.eulerAngles.y, 0f) * bodyMoveDir;
         }
       } else {
-        fixedMoveDir = Quaternion.Euler(0f, thirdPersonModeEnabled ?  thirdPerson.eulerAngles.y : Head.localEulerAngles.y, 0f) * bodyMoveDir;
+        fixedMoveDir = Quaternion.Euler(0f, thirdPersonModeEnabled && thirdPerson ?  thirdPerson.eulerAngles.y : Head.localEulerAngles.y, 0f) * bodyMoveDir;
       }
 
       if (fixedMoveDir.magnitude > 0) {
@@ -428,7 +428,7 @@ public class Player : Entity {
       thirdPersonCamera.gameObject.SetActive(thirdPersonModeEnabled);
     }
 
-    firstPersonCamera.tag = thirdPersonModeEnabled ? "Untagged" : "MainCamera";
+    firstPersonCamera.tag = thirdPersonModeEnabled && thirdPersonCamera ? "Untagged" : "MainCamera";
     if (thirdPersonCamera) {
       thirdPersonCamera.tag = thirdPersonModeEnabled ? "MainCamera" : "Untagged";
     }

@@ -40,6 +40,10 @@ public class WorldTests
         Assert.StartsWith("camera FirstPersonCamera", third[0]);
         Assert.Contains("selected Resume", third[0]);
         Assert.StartsWith("camera ThirdPersonCamera", third[1]);
+        // Turned past a full circle, pausing keeps the view where it was, on the menu.
+        var turned = Screen(Playing + Turn(400) + "frames 30\n" + Tap("pause", 70));
+        Assert.Contains("facing (-0.00, 40.00, 0.00)", turned);
+        Assert.Contains("selected Resume", turned);
     }
 
     [Fact]

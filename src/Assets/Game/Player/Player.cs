@@ -315,9 +315,9 @@ public class Player : Entity {
     
       if (PauseHandler.Paused || died) {
         // Force clamping, yes
-        float rx = Mathf.Clamp(rotation.x
-          , body.transform.localEulerAngles.y - LIMIT_ANGLE
-          , body.transform.localEulerAngles.y + LIMIT_ANGLE);
+        float rx = body.transform.localEulerAngles.y + Mathf.Clamp(Mathf.DeltaAngle(body.transform.localEulerAngles.y, rotation.x)
+          , -LIMIT_ANGLE
+          , LIMIT_ANGLE);
         rotation.x = rx;
       }
     

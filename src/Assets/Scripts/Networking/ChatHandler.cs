@@ -43,6 +43,11 @@ public class ChatHandler : MonoBehaviour
 
     void Sumbit(string text)
     {
+        if (string.IsNullOrEmpty(text))
+        {
+            return;
+        }
+
         inputField.text = "";
         var message = Instantiate(chatMessage, messagesContainer);
         message.SetMessage(text);

@@ -67,9 +67,6 @@ public class ServerTest : MonoBehaviour
         server = new IPEndPoint(IPAddress.Parse(IP), PORT);
         client = new UdpClient(receiver);
 
-        networkThread = new Thread(ReceiveData);
-        networkThread.Start();
-
         client.Connect(server);
     }
 

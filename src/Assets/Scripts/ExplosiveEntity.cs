@@ -23,34 +23,34 @@ public class ExplosiveEntity : Entity
         TimeHandler.Instance.TweenTimeScale(.1f, .1f);
         TimeHandler.Instance.TweenTimeScale(1, 1).SetDelay(1);
 
-        foreach (Collider col1 in Physics.OverlapSphere(transform.position, hitRadius))
+        foreach (Collider col in Physics.OverlapSphere(transform.position, hitRadius))
         {
-            if (!col1 || col1 == localCol || col1.transform.localScale == Vector3.zero)
+            if (!col || col == localCol || col.transform.localScale == Vector3.zero)
             {
                 continue;
             }
 
-            var ent = col1.GetComponentInChildren<Entity>();
+            var ent = col.GetComponentInChildren<Entity>();
 
             if (!ent)
             {
                 continue;
             }
 
-            Rigidbody rb = col1.GetComponent<Rigidbody>();
+            Rigidbody rb = col.GetComponent<Rigidbody>();
 
             if (rb && !rb.isKinematic)
             {
                 rb.AddExplosionForce(10, transform.position, hitRadius, 10, ForceMode.VelocityChange);
             }
 
-            var dist = Mathf.Abs(-Vector3.Distance(transform.position, col1.transform.position) + hitRadius) * 30;
-            if (dist <= 0)
+            var damage = Mathf.Abs(-Vector3.Distance(transform.position, col.transform.position) + hitRadius) * 30;
+            if (damage <= 0)
             {
                 return;
             }
 
-            ent.TakeDamage(dist, this);
+            ent.TakeDamage(damage, this);
         }
 
         Instantiate(PrefabHolder.Instance.explosionObject, transform.position, Quaternion.identity);

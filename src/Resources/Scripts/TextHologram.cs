@@ -44,7 +44,7 @@ public class TextHologram : MonoBehaviour
         transform.position = Vector3.Lerp(transform.position, newPosition, 10 * Time.deltaTime);
     }
 
-    public void UpdateThing(bool shouldDisplay)
+    public void UpdateVisibility(bool shouldDisplay)
     {
         title.DOFade(shouldDisplay ? 1 : 0, dur);
         subtitle.DOFade(shouldDisplay ? 1 : 0, dur);

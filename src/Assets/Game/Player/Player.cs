@@ -89,7 +89,7 @@ public class Player : Entity {
   private Vector2 rotation;
   private Quaternion armFixLoc;
 
-  private float s = 0;
+  private float cameraMovementShakeTime = 0;
   public void ShakeCamera(float shakeDuration, float shakeStrength, int shakeVibrato, float shakeRandomness, bool fadeOut) {
     if (currentCameraTween != null) {
       currentCameraTween.Complete();
@@ -366,10 +366,10 @@ public class Player : Entity {
       transform.position += fixedMoveDir * (moveSpeed * Time.unscaledDeltaTime);
 
       if (touchingGrass && moveInput.magnitude > 0) {
-        s += moveInput.magnitude * cameraMovementShakeSpeed;
-        firstPerson.localPosition = new Vector3(0, Mathf.Sin(s) * cameraMovementShakeMagnitude, 0);
+        cameraMovementShakeTime += moveInput.magnitude * cameraMovementShakeSpeed;
+        firstPerson.localPosition = new Vector3(0, Mathf.Sin(cameraMovementShakeTime) * cameraMovementShakeMagnitude, 0);
       } else {
-        s = 0;
+        cameraMovementShakeTime = 0;
         firstPerson.localPosition = Vector3.Lerp(firstPerson.localPosition, Vector3.zero, 10 * Time.unscaledDeltaTime);
       }
     }

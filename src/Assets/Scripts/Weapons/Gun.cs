@@ -214,8 +214,8 @@ public class Gun : Item, IWeapon {
             proj.transform.position = cartridgePos.position;
             proj.AddForce(cartridgePos.up * 2, ForceMode.Impulse);
             proj.transform.rotation = Quaternion.Euler(Random.Range(-360, 360), Random.Range(-360, 360), Random.Range(-360, 360));
-            float wtf = Random.Range(-1, 1f);
-            proj.AddTorque(new Vector3(wtf, wtf, wtf) * 10);
+            float spin = Random.Range(-1, 1f);
+            proj.AddTorque(new Vector3(spin, spin, spin) * 10);
         }
 
         var flash = Instantiate(PrefabHolder.Instance.muzzleFlashLight);
@@ -250,7 +250,7 @@ public class Gun : Item, IWeapon {
     public void ApplyImpact(Vector3 origin, Collision collision) {
         ContactPoint contact = collision.GetContact(0);
         Debug.DrawLine(origin, contact.point, Color.red, 1f);
-        Transform transform = collision.transform;
+        Transform hitTransform = collision.transform;
 
         Debug.Log("Hit " + collision.transform.name);
 
@@ -260,21 +260,21 @@ public class Gun : Item, IWeapon {
         }
         Instantiate(PrefabHolder.Instance.impactParticles, contact.point, Quaternion.LookRotation(contact.normal));
 
-        if(transform.TryGetComponent<Stick>(out var stick)) {
+        if(hitTransform.TryGetComponent<Stick>(out var stick)) {
             stick.BulletHit();
         }
 
-        Entity entity = transform.GetComponent<Entity>();
+        Entity entity = hitTransform.GetComponent<Entity>();
         if(entity) {
-            Instantiate(PrefabHolder.Instance.damageParticles, contact.point, Quaternion.LookRotation(contact.normal)).transform.SetParent(transform);
-            if(!entity.died) if(entity is NPC || entity is Player) Instantiate(PrefabHolder.Instance.bloodParticles, contact.point, Quaternion.LookRotation(contact.normal)).transform.SetParent(transform);
+            Instantiate(PrefabHolder.Instance.damageParticles, contact.point, Quaternion.LookRotation(contact.normal)).transform.SetParent(hitTransform);
+            if(!entity.died) if(entity is NPC || entity is Player) Instantiate(PrefabHolder.Instance.bloodParticles, contact.point, Quaternion.LookRotation(contact.normal)).transform.SetParent(hitTransform);
         }
         
         if(!entity || entity.died) return;
         
 		float dmg = Random.Range(damage - (damage / 2), damage + (damage / 2));
         
-        if(transform.name == "Head") {
+        if(hitTransform.name == "Head") {
             dmg += 10;
             if(!bot) Player.Instance.AudioSource.PlayOneShot(PrefabHolder.Instance.criticalSound);
         }
@@ -293,11 +293,11 @@ public class Gun : Item, IWeapon {
 
         var maxDst = 0.5f;
 
-        var dir = new Vector3(contact.point.x - base.transform.position.x, 0, contact.point.z - base.transform.position.z);
-        Vector3 vector3 = new Vector3(Mathf.Clamp(base.transform.position.x - contact.point.x, -maxDst, maxDst), 0, Mathf.Clamp(base.transform.position.z - contact.point.z, -maxDst, maxDst));
+        var dir = new Vector3(contact.point.x - transform.position.x, 0, contact.point.z - transform.position.z);
+        Vector3 offset = new Vector3(Mathf.Clamp(transform.position.x - contact.point.x, -maxDst, maxDst), 0, Mathf.Clamp(transform.position.z - contact.point.z, -maxDst, maxDst));
         var instantiatedHitText = Instantiate(hitText);
-        instantiatedHitText.Text(Mathf.Round(dmg), contact.point + vector3);
-        var val = Vector3.Distance(base.transform.position, contact.point) / 15f;
+        instantiatedHitText.Text(Mathf.Round(dmg), contact.point + offset);
+        var val = Vector3.Distance(transform.position, contact.point) / 15f;
         instantiatedHitText.transform.localScale = new Vector3(val, val, val);
         instantiatedHitText.transform.rotation = Quaternion.LookRotation(dir);
         var dmgcolor = entity.Health * 120f / entity.MaxHealth / 360;

@@ -41,12 +41,12 @@ public class MainMenuCanvas : MonoBehaviour
         SimplePlayer.PlayerSpawned -= SimpleSpawned;
     }
 
-    private void SimpleSpawned(SimplePlayer a)                        // At spawn
+    private void SimpleSpawned(SimplePlayer player)                        // At spawn
     {
         Destroy(transform.parent.gameObject);
     }
 
-    private void Spawned(Player a)                        // At spawn
+    private void Spawned(Player player)                        // At spawn
     {
         Destroy(transform.parent.gameObject);
     }

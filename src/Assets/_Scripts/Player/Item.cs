@@ -91,7 +91,7 @@ public class Item : MonoBehaviour, INameable
         if (isCloseStatus != shouldShow)
         {
             isCloseStatus = shouldShow;
-            textHologram.UpdateThing(shouldShow);
+            textHologram.UpdateVisibility(shouldShow);
         }
 
         textHologram.UpdatePosition(shouldShow);

@@ -134,17 +134,17 @@ public class Stick : Item, IWeapon
 
                         if (dm > 0)
                         {
-                            Vector3 dbgound;
+                            Vector3 hitPosition;
                             if (col is BoxCollider || col is SphereCollider || col is CapsuleCollider || col is MeshCollider && (col as MeshCollider).convex)
                             {
-                                dbgound = col.ClosestPoint(tip.position);
+                                hitPosition = col.ClosestPoint(tip.position);
                             }
                             else
                             {
-                                dbgound = col.transform.position;
+                                hitPosition = col.transform.position;
                             }
-                            Debug.DrawLine(transform.position, dbgound, Color.red, 1);
-                            if (!bot) Instantiate(PrefabHolder.Instance.hitText).Text(Mathf.RoundToInt(dm), dbgound, crit);
+                            Debug.DrawLine(transform.position, hitPosition, Color.red, 1);
+                            if (!bot) Instantiate(PrefabHolder.Instance.hitText).Text(Mathf.RoundToInt(dm), hitPosition, crit);
 
                             RaycastHit hitInfo;
                             int mask = bot ? -1 : ~LayerMask.GetMask("FirstPersonIgnore", "UI");

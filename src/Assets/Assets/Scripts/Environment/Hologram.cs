@@ -16,7 +16,7 @@ public class Hologram : MonoBehaviour {
         NetworkManager.Singleton.OnClientConnectedCallback -= OnConnect;
     }
 
-    void OnConnect(ulong wtfIsThisValue) {
+    void OnConnect(ulong clientId) {
         if(transform == null) return;
         transform.localScale = Vector3.one * 0.01f;
     }

@@ -140,8 +140,7 @@ public abstract class Entity : MonoBehaviour
             return 1.75f;
         }
 
-        var p = collider.bounds.min.y;
-        var y = p + collider.bounds.size.y / 2f;
+        var y = collider.bounds.min.y + collider.bounds.size.y / 2f;
 
         Debug.DrawLine(t.position, t.position + new Vector3(0, y, 0), Color.red, 1);
 

@@ -315,10 +315,9 @@ public class Player : Entity {
     
       if (PauseHandler.Paused || died) {
         // Force clamping, yes
-        float rx = body.transform.localEulerAngles.y + Mathf.Clamp(Mathf.DeltaAngle(body.transform.localEulerAngles.y, rotation.x)
+        rotation.x = body.transform.localEulerAngles.y + Mathf.Clamp(Mathf.DeltaAngle(body.transform.localEulerAngles.y, rotation.x)
           , -LIMIT_ANGLE
           , LIMIT_ANGLE);
-        rotation.x = rx;
       }
     
       Head.localEulerAngles = new Vector3(rotation.y, rotation.x, 0f);
@@ -406,10 +405,8 @@ public class Player : Entity {
       return;
     }
     
-    HitText ht;
     if (i.ShouldGrab && Hand.transform.childCount > 0) {
-      ht = Instantiate(PrefabHolder.Instance.hitText);
-      ht.Text("Your inventory is full!", i.transform.position);
+      Instantiate(PrefabHolder.Instance.hitText).Text("Your inventory is full!", i.transform.position);
       return;
     }
     

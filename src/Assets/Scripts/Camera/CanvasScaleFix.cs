@@ -14,11 +14,11 @@ public class CanvasScaleFix : MonoBehaviour
 
     void Update()
     {
-        var scale1 = (float)Screen.width / (float)Screen.height;
-        var scale2 = (float)Screen.height / (float)Screen.width;
+        var aspect = (float)Screen.width / Screen.height;
+        var inverseAspect = (float)Screen.height / Screen.width;
 
-        rect.sizeDelta = new Vector2(scale1 * multiplier, scale1 * multiplier);
-        float sc = scale2 / divider;
+        rect.sizeDelta = new Vector2(aspect * multiplier, aspect * multiplier);
+        float sc = inverseAspect / divider;
         transform.localScale = new Vector3(sc, sc, sc);
     }
 }

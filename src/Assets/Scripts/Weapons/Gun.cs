@@ -82,9 +82,7 @@ public class Gun : Item, IWeapon {
                 handleFire();
             }
         } else if (input.actions["click"].IsPressed() &&
-                ((fireMode == FireMode.Auto) || 
-                ((fireMode == FireMode.Burst) && (
-                ((burstCount < bursts))))) && ammo > 0) {
+                (fireMode == FireMode.Auto || (fireMode == FireMode.Burst && burstCount < bursts)) && ammo > 0) {
             if(Time.time < nextTimeToFire) return;
             handleFire();
         } else if (input.actions["click"].WasReleasedThisFrame()) {
@@ -201,7 +199,7 @@ public class Gun : Item, IWeapon {
         
         if(reloading) stopReloading();
 
-        if((fireMode == FireMode.Burst)) burstCount++;
+        if(fireMode == FireMode.Burst) burstCount++;
         nextTimeToFire = Time.time + fireRate;
         if(gunAnimator) gunAnimator.SetBool("isShooting", true);
         Invoke("stopShooting", 0.1f);
@@ -236,7 +234,7 @@ public class Gun : Item, IWeapon {
         bullet.transform.SetParent(null);
         var ray = new Ray(gunTip.position, dir);
         Debug.DrawRay(ray.origin, ray.direction * 10, Color.blue, 1);
-        if(Physics.Raycast(ray, out var hit, Mathf.Infinity, bot ? ~0 : ~LayerMask.GetMask(new string[] {"FirstPersonIgnore", "UI"}))) {
+        if(Physics.Raycast(ray, out var hit, Mathf.Infinity, bot ? ~0 : ~LayerMask.GetMask("FirstPersonIgnore", "UI"))) {
             Debug.Log("Bullet looking at " + hit.collider);
             bullet.transform.LookAt(hit.point);
         } else {

@@ -6,23 +6,23 @@ using UnityEngine.InputSystem;
 public class script_playernetwork : NetworkBehaviour
 {
     [SerializeField]
-    UnityEngine.GameObject[] removeChild;
+    GameObject[] removeChild;
 
     [SerializeField]
-    UnityEngine.Vector3 spawnPos;
+    Vector3 spawnPos;
 
     public bool iLP;
     public bool iS;
     public bool iH;
 
     [SerializeField]
-    UnityEngine.Transform playerobj;
+    Transform playerobj;
 
     [SerializeField]
-    UnityEngine.Transform head;
+    Transform head;
 
     [SerializeField]
-    UnityEngine.Transform body;
+    Transform body;
 
 
 
@@ -30,13 +30,13 @@ public class script_playernetwork : NetworkBehaviour
     void Start()
     {
         iLP = IsLocalPlayer;
-        if (!base.IsLocalPlayer)                                                                                    // If own player in instance not local, remove all overhead
+        if (!IsLocalPlayer)                                                                                         // If own player in instance not local, remove all overhead
         {
             Destroy(playerobj.GetComponent<PlayerInput>());
             Destroy(playerobj.GetComponent<Player>());
             Destroy(playerobj.GetComponent<Rigidbody>());
             
-            foreach (UnityEngine.GameObject child in removeChild)
+            foreach (GameObject child in removeChild)
             {
                 Destroy(child);
             }
@@ -60,7 +60,7 @@ public class script_playernetwork : NetworkBehaviour
 
 
     [ClientRpc]
-    void TransformUpdateClientRpc(UnityEngine.Vector3 position, UnityEngine.Vector3 body_rotation, UnityEngine.Vector3 head_rotation)
+    void TransformUpdateClientRpc(Vector3 position, Vector3 body_rotation, Vector3 head_rotation)
     {
         if (iLP)
         {
@@ -74,7 +74,7 @@ public class script_playernetwork : NetworkBehaviour
 
 
     [ServerRpc]
-    void TransformUpdateServerRpc(UnityEngine.Vector3 position, UnityEngine.Vector3 body_rotation, UnityEngine.Vector3 head_rotation)
+    void TransformUpdateServerRpc(Vector3 position, Vector3 body_rotation, Vector3 head_rotation)
     {
         TransformUpdateClientRpc(position, body_rotation, head_rotation);
     }

@@ -80,7 +80,7 @@ public class NPC : Entity, INameable
 
     public override void Died()
     {
-        Debug.Log("NPC" + " died");
+        Debug.Log("NPC died");
         base.Died();
         agent.enabled = false;
         rb.isKinematic = false;
@@ -133,7 +133,7 @@ public class NPC : Entity, INameable
         }
         else if (item as Stick)
         {
-            range = (item as Stick)!.HitRadius;
+            range = (item as Stick).HitRadius;
         }
 
         if (Vector3.Distance(transform.position, focusedEntity.transform.position) > range)

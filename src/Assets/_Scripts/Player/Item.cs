@@ -132,8 +132,7 @@ public class Item : MonoBehaviour, INameable
     {
         if (!shouldGrab)
         {
-            var text = Instantiate(PrefabHolder.Instance.hitText);
-            text.Text("+1 " + GetName(), transform.position, false);
+            Instantiate(PrefabHolder.Instance.hitText).Text("+1 " + GetName(), transform.position, false);
             transform.SetParent(InventoryStorage.Instance.transform);
             return true;
         }

@@ -7,7 +7,7 @@ public class Stick : Item, IWeapon
 
     private float lastUse;
 
-    WaitForSeconds wait = new WaitForSeconds(.1f);
+    WaitForSeconds wait = new WaitForSeconds(multiHitDelay);
     private Collider localCol;
 
     [Header("Camera Shake")]
